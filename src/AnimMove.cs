@@ -11,7 +11,7 @@ public class AnimMove : Anim
 	}
 	Vector3 dest;
 	float sp;
-	public AnimMove(Actor actor, Vector3 destination, float speed, Anim prev = null) : base(actor, prev)
+	public AnimMove(Actor actor, Vector3 destination, float speed, Anim prec_anim = null) : base(actor, prec_anim)
 	{
 		this.dest = destination;
 		this.sp = speed;
