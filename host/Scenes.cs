@@ -18,7 +18,7 @@ public static class Scenes
         Camera();
         GameObject background = new GameObject("Background");
         background.AddComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/UI/menu_background");
-        background.AddComponent<Scroller>().scrollSpeed = 0.5f;
+        background.AddComponent<Scroller>().scrollSpeed = 0.3f;
 
         GameObject menu = new GameObject("Menu");
         MainMenuManager manager = menu.AddComponent<MainMenuManager>();

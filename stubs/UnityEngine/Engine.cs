@@ -237,11 +237,19 @@ namespace UnityEngine
             {
                 if (b.started && b.isActiveAndEnabled) Send(b, "LateUpdate");
             }
-            foreach (var obj in toDestroy.ToList()) DestroyNow(obj);
-            toDestroy.Clear();
+            DestroyPending();
             Input.Clear();
             string next = SceneManager.TakePending();
-            if (next != null) SwitchScene(next);
+            if (next == null) return;
+            SwitchScene(next);
+            // What the new scene's Awake destroyed (a second singleton) never starts.
+            DestroyPending();
+        }
+
+        private static void DestroyPending()
+        {
+            foreach (var obj in toDestroy.ToList()) DestroyNow(obj);
+            toDestroy.Clear();
         }
 
         private static void SwitchScene(string name)
