@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -54,5 +57,41 @@ public class Play
     }
 
     public static GameManager Game => GameManager.Instance;
-    public static Player Player => GameManager.Instance.Player;
+
+    public static IEnumerable<T> Find<T>() => Engine.AllObjects().SelectMany(go => go.GetComponents<T>());
+
+    public static Button Button(string label) => Find<Button>().First(b => b.isActiveAndEnabled
+        && (b.name == label || b.transform.Cast<Transform>().Any(t => t.GetComponent<Text>()?.text == label)));
+
+    /// <summary>
+    /// A level file: rows top to bottom, '#' wall, '~' pit, anything else floor, '@' the start. Tiles
+    /// right of column split form a second room, "Back"; the first, "Front", is the entrance.
+    /// </summary>
+    public static string Level(string[] rows, string creatures = "", string props = "", int split = int.MaxValue)
+    {
+        var rooms = new StringBuilder();
+        int start = 0;
+        foreach (var (room, entrance) in new[] { ("Front", " Entrance=\"true\""), ("Back", "") })
+        {
+            var room1 = new StringBuilder();
+            foreach (var (kind, mark) in new[] { ("Floor", ' '), ("Wall", '#'), ("Pit", '~') })
+            {
+                var tiles = new StringBuilder();
+                for (int r = 0; r < rows.Length; r++)
+                    for (int x = 0; x < rows[r].Length; x++)
+                    {
+                        char c = rows[r][x];
+                        bool isKind = kind == "Floor" ? c != '#' && c != '~' : c == mark;
+                        if (isKind && (x <= split) == (room == "Front"))
+                            tiles.Append($"<Tile X=\"{x}\" Y=\"{rows.Length - 1 - r}\" style=\"{x % 6}\" />\n");
+                        if (c == '@') start = x * 100 + rows.Length - 1 - r;
+                    }
+                if (tiles.Length > 0) room1.Append($"<{kind}>\n{tiles}</{kind}>\n");
+            }
+            if (room1.Length > 0) rooms.Append($"<{room}{entrance}>\n{room1}</{room}>\n");
+        }
+        return $"<Map Width=\"{rows[0].Length}\" Height=\"{rows.Length}\" Start_x=\"{start / 100}\" Start_y=\"{start % 100}\">\n"
+            + $"<Rooms>\n{rooms}</Rooms>\n<Creatures>\n{creatures}\n</Creatures>\n<Props>\n{props}\n</Props>\n</Map>\n";
+    }
+    public static Player Hero => GameManager.Instance.Player;
 }
