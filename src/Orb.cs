@@ -37,10 +37,11 @@ public class Orb : Hatch
     }
     
     /// <summary>
-    /// Empty, so no removal animation is queued.
+    /// Hides the spawn preview and queues the removal, so a destroyed orb stops spawning.
     /// </summary>
     public override void Death_Animation(Anim prev){
-        //nothing
+        hideMobPreview();
+        base.Death_Animation(prev);
     }
 
     public override void Damage(int amount, Actor source)
