@@ -35,6 +35,7 @@ public class Pit : Walkable {
 		Creature c = (Creature) m;
 		if (!c.IsFlying) {
 			((Creature) m).Damage (c.health.Max, c);
+			((Creature) m).Damage_Anim (c.health.Max, c);
 		}
 	}
 

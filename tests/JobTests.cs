@@ -205,6 +205,7 @@ public class JobTests
         play.Do("left", "left", "left", "left", "left");
         Assert.Equal(0, Hero.health.Current);
         Assert.Contains("\"Game over\"", play.Screen);
+        Assert.Contains("HP: empty empty empty", play.Screen);
     }
 
     [Fact]
