@@ -24,10 +24,12 @@ public static class Scenes
         MainMenuManager manager = menu.AddComponent<MainMenuManager>();
         menu.AddComponent<CanvasGroup>();
         manager.MainButtons = Child(menu.transform, "MainButtons");
-        BigLevelButton play = manager.MainButtons.AddComponent<BigLevelButton>();
+        BigLevelButton play = null;
+        Button playButton = MakeButton(manager.MainButtons.transform, "Play", "Play", () => play.StartLevel());
+        play = playButton.gameObject.AddComponent<BigLevelButton>();
         play.manager = manager;
         play.lvlNum = 0;
-        play.btn = MakeButton(manager.MainButtons.transform, "Play", "Play", play.StartLevel);
+        play.btn = playButton;
         MakeButton(manager.MainButtons.transform, "Levels", "Levels", manager.StartLevelPick);
         MakeButton(manager.MainButtons.transform, "Quit", "Quit", manager.QuitGame);
 
@@ -88,25 +90,19 @@ public static class Scenes
 
         GameObject over = Panel(root.transform, "GameOverPanel");
         ui.GameOverPanel = over.AddComponent<GameOverPanel>();
-        Label(over.transform, "Game over");
-        MakeButton(over.transform, "Restart", "Restart", ui.GameOverPanel.RestartLevel);
-        MakeButton(over.transform, "Menu", "Main menu", ui.GameOverPanel.MainMenu);
-        MakeButton(over.transform, "Exit", "Exit", ui.GameOverPanel.ExitGame);
+        Menu(over.transform, "Game over", ("Restart", "Restart", ui.GameOverPanel.RestartLevel),
+            ("Menu", "Main menu", ui.GameOverPanel.MainMenu), ("Exit", "Exit", ui.GameOverPanel.ExitGame));
 
         GameObject pause = Panel(root.transform, "PausePanel");
         ui.PausePanel = pause.AddComponent<PausePanel>();
-        Label(pause.transform, "Pause");
-        MakeButton(pause.transform, "Resume", "Resume", ui.HidePausePanel);
+        Button[] paused = Menu(pause.transform, "Pause", ("Resume", "Resume", ui.HidePausePanel), ("Restart", "Restart level", ui.PausePanel.RestartLevel),
+            ("Menu", "Main menu", ui.PausePanel.MainMenu), ("Exit", "Exit", ui.PausePanel.ExitGame));
         // The panel's restart also closes it, or the reloaded level would stay paused.
-        MakeButton(pause.transform, "Restart", "Restart level", ui.PausePanel.RestartLevel).onClick.AddListener(ui.HidePausePanel);
-        MakeButton(pause.transform, "Menu", "Main menu", ui.PausePanel.MainMenu);
-        MakeButton(pause.transform, "Exit", "Exit", ui.PausePanel.ExitGame);
+        paused[1].onClick.AddListener(ui.HidePausePanel);
 
         GameObject end = Panel(root.transform, "EndPanel");
         ui.EndPanel = end.AddComponent<EndPanel>();
-        Label(end.transform, "The end");
-        MakeButton(end.transform, "Restart", "Restart", ui.EndPanel.RestartGame);
-        MakeButton(end.transform, "Exit", "Exit", ui.EndPanel.ExitGame);
+        Menu(end.transform, "The end", ("Restart", "Restart", ui.EndPanel.RestartGame), ("Exit", "Exit", ui.EndPanel.ExitGame));
 
         foreach (var panel in new[] { load, over, pause, end }) panel.SetActive(false);
     }
@@ -133,6 +129,15 @@ public static class Scenes
         GameObject go = Child(parent, name);
         go.AddComponent<Image>().screenRect = new Rect(0, 0, UnityEngine.Screen.width, UnityEngine.Screen.height);
         return go;
+    }
+
+    // A panel's title and its buttons: name, label, what a click calls.
+    static Button[] Menu(Transform panel, string title, params (string name, string label, Action onClick)[] buttons)
+    {
+        Label(panel, title);
+        var made = new Button[buttons.Length];
+        for (int i = 0; i < buttons.Length; i++) made[i] = MakeButton(panel, buttons[i].name, buttons[i].label, buttons[i].onClick);
+        return made;
     }
 
     public static Text Label(Transform parent, string text)
