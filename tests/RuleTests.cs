@@ -135,6 +135,17 @@ public class RuleTests
         var menu = Find<MainMenuManager>().Single();
         var levels = new[] { false, true, false, true, false }.Select(c => new Utils.Level { Checkpoint = c }).ToList();
         Assert.Equal(new[] { 0, 1, 1, 3, 3, 3 }, new[] { 0, 2, 1, 3, 4, 9 }.Select(l => menu.GetLastCheckpoint(l, levels)));
+
+        string[] tiny = { "####", "#@.#", "####" };
+        var play = new Play(null, Enumerable.Range(0, 5).Select(i => ("l" + i, Level(tiny), i == 2)).ToArray()).Start();
+        foreach (var (from, to) in new[] { (4, 2), (2, 2), (1, 0) })
+        {
+            Game.CurrentLevel = from;
+            Game.RestartFromCheckpoint();
+            Assert.Contains($"\"l{to}\"", play.Do("wait 3"));
+            play.Do("click Tap");
+            Assert.Equal(to, Game.CurrentLevel);
+        }
     }
 
     [Fact]
