@@ -115,8 +115,6 @@ namespace UnityEngine
 
         public int GetInteger(string name) => parameters.TryGetValue(name, out int v) ? v : 0;
 
-        public bool GetBool(string name) => GetInteger(name) != 0;
-
         private void ShowSprite()
         {
             var r = GetComponent<SpriteRenderer>();

@@ -7,7 +7,6 @@ namespace UnityEngine
     public class AsyncOperation
     {
         public bool allowSceneActivation = true;
-        public bool isDone { get; internal set; }
         internal string scene;
     }
 }
@@ -64,7 +63,6 @@ namespace UnityEngine.SceneManagement
             next = null;
             if (name == null && loading.Count > 0 && loading[0].allowSceneActivation)
             {
-                loading[0].isDone = true;
                 name = loading[0].scene;
                 loading.RemoveAt(0);
             }

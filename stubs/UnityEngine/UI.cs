@@ -46,7 +46,6 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite;
         public Sprite pressedSprite;
         public Sprite disabledSprite;
     }
@@ -80,10 +79,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
-    {
-        public float value;
-    }
+    public class Slider : Selectable { }
 
     public class GridLayoutGroup : Behaviour { }
 }
