@@ -151,7 +151,7 @@ public class GameHost
             if (button != null) sb.AppendLine("  [" + Label(button) + "]" + (button.interactable ? "" : " (can't press)"));
             var group = go.GetComponent<CanvasGroup>();
             if (group != null && group.alpha < 1) sb.AppendLine($"  ({go.name} faded to {Number(Math.Max(0, group.alpha))})");
-            if (go.name == "Overlay") sb.AppendLine($"  (overlay, alpha {Number(go.GetComponent<Image>().color.a)})");
+            if (go.name == "Overlay") sb.AppendLine($"  (overlay, alpha {Number(Math.Min(1, go.GetComponent<Image>().color.a))})");
             var bar = go.GetComponent<HPBar>();
             if (bar != null) sb.AppendLine("  HP: " + string.Join(" ", bar.Hearts.Select(h => h.sprite == bar.Full ? "full" : "empty")));
         }
