@@ -222,6 +222,13 @@ public class JobTests
         Assert.True(Find<Goblin>().Single().Active);
         play.Do("left");
         Assert.Contains("Door (3,1) prop_door_v_closed", play.Screen);
+
+        var secret = new Play(null, L("a", true, new[] { "########", "#A@.F.g#", "########" }, "<Goblin X=\"6\" Y=\"1\" facing=\"3\" />",
+            "<Altar X=\"1\" Y=\"1\" Targets=\"4-1\" singleUse=\"true\" />\n<FakeWall X=\"4\" Y=\"1\" room=\"Back\" />", split: 4)).Start();
+        Assert.DoesNotContain("Goblin", secret.Screen);
+        secret.Do("left");
+        Assert.Contains("#A@...g#", secret.Screen);
+        Assert.True(Find<Goblin>().Single().Active);
     }
 
     [Fact]
