@@ -61,8 +61,7 @@ public class GameHost
                 Input.AddTouch(new Touch { fingerId = 0, position = at, phase = TouchPhase.Ended });
                 break;
             case "click":
-                Button button = Buttons().FirstOrDefault(b => Label(b).Equals(arg, StringComparison.OrdinalIgnoreCase)
-                    || b.name.Equals(arg, StringComparison.OrdinalIgnoreCase));
+                Button button = FindButton(arg);
                 if (button == null) return "no active button " + arg + "\n" + Screen();
                 button.Press();
                 break;
@@ -96,7 +95,9 @@ public class GameHost
         }
     }
 
-    static IEnumerable<Button> Buttons() => Active().Select(go => go.GetComponent<Button>()).Where(b => b != null);
+    /// <summary>The active button whose name or text is label, or null.</summary>
+    public static Button FindButton(string label) => Active().Select(go => go.GetComponent<Button>()).FirstOrDefault(b => b != null
+        && (Label(b).Equals(label, StringComparison.OrdinalIgnoreCase) || b.name.Equals(label, StringComparison.OrdinalIgnoreCase)));
 
     static string Label(Button b)
     {
@@ -124,13 +125,13 @@ public class GameHost
         if (cam != null && drawn.Any(d => d.renderer.GetComponent<Tile>() != null))
         {
             var (left, bottom, columns, rows) = cam.Cells();
+            var cells = drawn.ToLookup(d => (Mathf.RoundToInt(d.position.x), Mathf.RoundToInt(d.position.y)));
             for (int y = bottom + rows - 1; y >= bottom; y--)
             {
                 var line = new StringBuilder();
                 for (int x = left; x < left + columns; x++)
                 {
-                    var here = drawn.Where(d => Mathf.RoundToInt(d.position.x) == x && Mathf.RoundToInt(d.position.y) == y)
-                        .OrderBy(d => d.renderer.GetComponent<Tile>() != null ? 0 : d.renderer.GetComponent<Prop>() != null ? 1 : 2).LastOrDefault();
+                    var here = cells[(x, y)].OrderBy(d => d.renderer.GetComponent<Tile>() != null ? 0 : d.renderer.GetComponent<Prop>() != null ? 1 : 2).LastOrDefault();
                     line.Append(here == null ? ' ' : Letter(here.renderer.gameObject));
                 }
                 sb.AppendLine(line.ToString().TrimEnd());

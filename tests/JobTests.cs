@@ -29,7 +29,7 @@ public class JobTests
     {
         var play = new Play();
         var fade = Find<MainMenuManager>().Single().GetComponent<CanvasGroup>();
-        Button("Play").Press();
+        GameHost.FindButton("Play").Press();
         play.Host.RunFor(0.5f);
         Assert.InRange(fade.alpha, 0.3f, 0.7f);
         Assert.Equal("main", SceneManager.GetActiveScene().name);
@@ -84,7 +84,7 @@ public class JobTests
     public void Job04_LoadPanelShowsTheLevelThenATapRevealsTheEntrance()
     {
         var play = new Play();
-        Button("Play").Press();
+        GameHost.FindButton("Play").Press();
         play.Host.RunFor(1.3f);
         Assert.Contains("\"Loading...\"", play.Host.Screen());
         string screen = play.Do("wait 1");

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -59,9 +58,6 @@ public class Play
     public static GameManager Game => GameManager.Instance;
 
     public static IEnumerable<T> Find<T>() => Engine.AllObjects().SelectMany(go => go.GetComponents<T>());
-
-    public static Button Button(string label) => Find<Button>().First(b => b.isActiveAndEnabled
-        && (b.name == label || b.transform.Cast<Transform>().Any(t => t.GetComponent<Text>()?.text == label)));
 
     /// <summary>
     /// A level file: rows top to bottom, '#' wall, '~' pit, anything else floor, '@' the start. Tiles

@@ -84,7 +84,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs a builder with messages held back until it returns, as a scene file or prefab would.</summary>
-        public static T Build<T>(Func<T> builder)
+        private static T Build<T>(Func<T> builder)
         {
             suspended++;
             try
@@ -209,6 +209,14 @@ namespace UnityEngine
         private static List<MonoBehaviour> Behaviours() =>
             objects.ToList().SelectMany(go => go.components.ToList()).OfType<MonoBehaviour>().ToList();
 
+        private static void SendToStarted(string message)
+        {
+            foreach (var b in Behaviours())
+            {
+                if (b.started && b.isActiveAndEnabled) Send(b, message);
+            }
+        }
+
         /// <summary>One frame: Start, Update, coroutines, LateUpdate, destroys, then a pending scene switch.</summary>
         public static void Frame(float deltaTime)
         {
@@ -225,18 +233,12 @@ namespace UnityEngine
                     Send(b, "Start");
                 }
             }
-            foreach (var b in Behaviours())
-            {
-                if (b.started && b.isActiveAndEnabled) Send(b, "Update");
-            }
+            SendToStarted("Update");
             foreach (var co in coroutines.ToList())
             {
                 if (!co.owner.Alive || !co.owner.gameObject.activeInHierarchy || !Step(co)) coroutines.Remove(co);
             }
-            foreach (var b in Behaviours())
-            {
-                if (b.started && b.isActiveAndEnabled) Send(b, "LateUpdate");
-            }
+            SendToStarted("LateUpdate");
             DestroyPending();
             Input.Clear();
             string next = SceneManager.TakePending();
@@ -258,7 +260,6 @@ namespace UnityEngine
             {
                 if (go.transform.parent == null && go.scene != DontDestroyScene) DestroyNow(go);
             }
-            coroutines.RemoveAll(co => !co.owner.Alive);
             SceneManager.activeName = name;
             Build(() => { SceneManager.RunBuilder(name); return 0; });
             SceneManager.RaiseLoaded(name);
