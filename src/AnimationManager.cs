@@ -60,11 +60,11 @@ public static class AnimationManager
 	/// <param name="deltatime">Deltatime.</param>
 	public static void Update(float deltatime)
 	{
-		// Removals are collected first because the dictionary and its lists cannot change while
-		// being enumerated.
+		// Removals are collected first, and the loops run over copies, because an animation may
+		// enqueue another one while the dictionary and its lists are being enumerated.
 		List<Tuple> toRemove = new List<Tuple>();
 		List<Actor> lstToRemove = new List<Actor>();
-		foreach(Actor key in AnimationsMap.Keys)
+		foreach(Actor key in new List<Actor>(AnimationsMap.Keys))
 		{
 			// An emptied list is dropped on the following Update, so HasPendingAnimation stays
 			// true for one more frame.
@@ -73,7 +73,7 @@ public static class AnimationManager
 				lstToRemove.Add(key);
 				continue;
 			}
-			foreach(Anim a in AnimationsMap[key])
+			foreach(Anim a in new List<Anim>(AnimationsMap[key]))
 			{
 				// Finished entries are skipped and removed, so the entries after them still run in
 				// this frame.
@@ -108,7 +108,9 @@ public static class AnimationManager
 		}
 		foreach(var actor in lstToRemove)
 		{
-			AnimationsMap.Remove(actor);
+			// Kept when an animation enqueued something for it during this update.
+			if(AnimationsMap[actor].Count == 0)
+				AnimationsMap.Remove(actor);
 		}
 	}
 

@@ -36,8 +36,9 @@ public class Beholder : Enemy
 	public override void LoadFromXml (ref System.Xml.XmlReader reader)
 	{
 		base.LoadFromXml (ref reader);
-		// Overwrites the inspector value after the base has read the position.
-		this.sequence = reader.GetAttribute("sequence");
+		// Overwrites the inspector value after the base has read the position; no attribute means
+		// an empty sequence (only shoot).
+		this.sequence = reader.GetAttribute("sequence") ?? string.Empty;
 	}
 	
 	protected override void calculate_turn()

@@ -138,7 +138,7 @@ public class Hatch : Prop
 
     public override void SetupSprite()
     {
-        if(armed && current_turn == 0){
+        if(armed && current_turn == 1){
             this.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/world/props/prop_hatch_open");
         }else{
             this.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/world/props/prop_hatch_closed");

@@ -259,10 +259,13 @@ public class Map : MonoBehaviour
 
     /// <summary>
     /// Walks back to the tile whose parent is the start, which is the first step. For
-    /// start→A→B→target it returns A. This relies on the start tile's CameFrom being null.
+    /// start→A→B→target it returns A. This relies on the start tile's CameFrom being null, so a
+    /// target equal to the start gives no step.
     /// </summary>
     private Tile reconstructPath(Tile tile)
     {
+        if (tile.CameFrom == null)
+            return null;
         while (tile.CameFrom.CameFrom != null)
             tile = tile.CameFrom;
 

@@ -134,7 +134,7 @@ public abstract class Mover: Actor
         facing = dir;
         // Facing is stored at once but shown through the queue, so the turn plays in order with
         // other queued moves.
-        AnimationManager.EnqueueAnimation(this, new AnimFunction(this, delegate {Face_Anim(facing);}));
+        AnimationManager.EnqueueAnimation(this, new AnimFunction(this, delegate {Face_Anim(dir);}));
     }
 
     public virtual void SetAttackModifier(Actor a, ref bool push, ref bool follow, ref bool knockback) {
@@ -176,9 +176,9 @@ public abstract class Mover: Actor
                 SetPosition(x, y);
                 // Camera follow is turned back on when the walk starts.
                 AnimFunction temp = new AnimFunction(this, delegate {((CameraController)Camera.main.GetComponent<CameraController>()).follow = true;});
-                new AnimMove(this, new Vector3(x, y, 0), ANIM_ATK_SPD, temp);
+                new AnimMove(this, new Vector3(x, y, 0), ANIM_MOV_SPD, temp);
                 AnimationManager.EnqueueAnimation(this, temp);
-                AnimationManager.EnqueueAnimation(this, new AnimMove(this, new Vector3(x, y, 0), ANIM_ATK_SPD, temp));
+                AnimationManager.EnqueueAnimation(this, new AnimMove(this, new Vector3(x, y, 0), ANIM_MOV_SPD, temp));
                 
                 loc.Creature = this;
                 return true;

@@ -29,7 +29,7 @@ public class Orb : Hatch
 
     public override void SetupSprite()
     {
-        if(armed && current_turn == 0){
+        if(armed && current_turn == 1){
             this.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/world/props/orb_bright");
         }else{
             this.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/world/props/orb_dim");

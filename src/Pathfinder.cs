@@ -128,7 +128,9 @@ public class Pathfinder {
 	 */
 	protected virtual Tile reconstructPath(Tile tile){
 		// Walks back to the tile whose parent is the start, giving the first step. A target equal
-		// to the start has no parent and throws.
+		// to the start has no parent and gives no step.
+		if (tile.CameFrom == null)
+			return null;
 		while (tile.CameFrom.CameFrom != null)
 			tile = tile.CameFrom;
 		return tile;

@@ -47,8 +47,8 @@ public class PathfinderA : Pathfinder {
 		}
 
 		
-		// Prendo il costo g(n) del target
-		cost = target.Cost;
+		// g(n) of the tile reached: the target, or the nearest tile when falling back
+		cost = tile.Cost;
 		// Ricavo lo step dal target
 		Step = reconstructPath (tile);
 
@@ -117,6 +117,8 @@ public class PathfinderA : Pathfinder {
 	}
     
     protected override Tile reconstructPath(Tile tile){
+        if (tile.CameFrom == null)
+            return null;
         while (tile.CameFrom.CameFrom != null)
 			tile = tile.CameFrom;
 		return tile;

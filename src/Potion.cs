@@ -10,14 +10,15 @@ public class Potion : Prop
     }
 
     /// <summary>
-    /// Only the player is healed, and always to full. The potion is destroyed after the heal
-    /// particle.
+    /// Only the player is healed, and always to full. The potion leaves its tile at once, and is
+    /// unregistered and destroyed as the heal particle starts.
     /// </summary>
     public override void OnEnter(Mover m)
     {
         if(m == GameManager.Instance.Player)
         {
             Player p = GameManager.Instance.Player;
+            Die();
             p.Heal(p.health.Max);
             Heal_Anim(p);
             p.Heal_Anim(p.health.Max,this);
@@ -44,7 +45,7 @@ public class Potion : Prop
                             ,null,prev));
         // Uses the same prev as the particle, so removal is not held back until the particle
         // finishes.
-        AnimationManager.EnqueueAnimation(a,new AnimFunction(a,()=>Destroy(gameObject),prev));
+        AnimationManager.EnqueueAnimation(a,new AnimFunction(a,()=>{GameManager.Instance.RemoveProp(this); Destroy(gameObject);},prev));
     }
 
     #endregion

@@ -133,6 +133,24 @@ public class JobTests
         Assert.Equal(GameManager.GameState.PlayerTurn, Game.CurrentGameState);
         play.Do("left");
         Assert.Equal(new[] { 3, 4 }, Find<Goblin>().Select(g => g.X).OrderBy(x => x));
+
+        var queued = new Chain(Hero);
+        AnimationManager.EnqueueAnimation(Hero, new Chain(Hero, queued));
+        AnimationManager.Update(0.1f);
+        AnimationManager.Update(0.1f);
+        Assert.True(queued.isDone);
+    }
+
+    /// <summary>An animation that, as it plays, queues the next one for its actor.</summary>
+    class Chain : Anim
+    {
+        readonly Anim next;
+        public Chain(Actor actor, Anim next = null) : base(actor) { this.next = next; }
+        public override void Update(float deltaTime)
+        {
+            isDone = true;
+            if (next != null) AnimationManager.EnqueueAnimation(Actor, next);
+        }
     }
 
     [Fact]
@@ -187,6 +205,10 @@ public class JobTests
         Assert.Equal(Utils.Direction.UP, Find<Beholder>().Single().facing);
         beholder.Do("right", "left");
         Assert.Equal((Utils.Direction.RIGHT, 2), (Find<Beholder>().Single().facing, Hero.health.Current));
+
+        var shooter = new Play(null, L("a", true, new[] { "#######", "#@...e#", "#######" }, "<Beholder X=\"5\" Y=\"1\" facing=\"3\" />")).Start();
+        shooter.Do("right", "right");
+        Assert.Equal((Utils.Direction.LEFT, 1), (Find<Beholder>().Single().facing, Hero.health.Current));
     }
 
     [Fact]
@@ -240,6 +262,8 @@ public class JobTests
         Assert.Contains("HP: full full empty", play.Do("right"));
         Assert.Contains("HP: full full full", play.Do("right"));
         Assert.Empty(Find<Potion>());
+        Assert.DoesNotContain(Game.props, p => p is Potion);
+        Assert.Null(((Walkable)Game.Map.GetTileAt(3, 1)).Prop);
     }
 
     static readonly string[] PitNext = { "####", "#@~#", "####" };

@@ -24,6 +24,9 @@ public class RuleTests
         goblin = Find<Goblin>().Single();
         Assert.False(Game.Map.GetNextStep(goblin.Tile, Hero.Tile, goblin, out step, out cost));
         Assert.Equal((null, int.MaxValue), (step, cost));
+        foreach (var finder in new[] { new Pathfinder(), new PathfinderA() })
+            Assert.False(finder.GetNextStep(goblin.Tile, goblin.Tile, goblin, out step, out cost));
+        Assert.False(Game.Map.GetNextStep(goblin.Tile, goblin.Tile, goblin, out step, out cost));
         Assert.True(new PathfinderA().GetNextStep(goblin.Tile, Hero.Tile, goblin, out step, out cost));
         Assert.Equal((3, 2), (step.X, step.Y));
         play.Do("down");
