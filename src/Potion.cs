@@ -45,7 +45,7 @@ public class Potion : Prop
                             ,null,prev));
         // Uses the same prev as the particle, so removal is not held back until the particle
         // finishes.
-        AnimationManager.EnqueueAnimation(a,new AnimFunction(a,()=>{GameManager.Instance.RemoveProp(this); Destroy(gameObject);},prev));
+        Death_Animation(prev);
     }
 
     #endregion
