@@ -122,7 +122,7 @@ public class Hatch : Prop
         // An occupied tile skips this spawn silently, and the cycle carries on.
         if(spawn_location.Creature == null && spawn_location.Prop == null){            
 
-            GameObject newEnemy = (GameObject)GameObject.Instantiate(Resources.Load("prefab/Creatures/"+enemy_prefab) as GameObject);
+            GameObject newEnemy = GameObject.Instantiate(Resources.Load("prefab/Creatures/"+enemy_prefab) as GameObject);
             newEnemy.transform.position = spawn_location.transform.position;
             Enemy enemy = newEnemy.GetComponent<Enemy>();
             enemy.SetPosition(spawn_location.X,spawn_location.Y);

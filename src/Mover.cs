@@ -115,7 +115,7 @@ public abstract class Mover: Actor
         if(this is Player) {
             // For the player, camera follow is switched off at the start of the lunge so the
             // camera stays still.
-            temp = new AnimFunction(this, delegate {((CameraController)Camera.main.GetComponent<CameraController>()).follow = false;});
+            temp = new AnimFunction(this, delegate {Camera.main.GetComponent<CameraController>().follow = false;});
         }
         AnimMove m = new AnimMove(this, to, ANIM_ATK_SPD, temp);
         AnimationManager.EnqueueAnimation(this, temp);
@@ -159,7 +159,7 @@ public abstract class Mover: Actor
                     // place.
                     return TrampleAttack(x, y, loc.Creature, push, follow, knockback);
                 } else {
-                    return Attack(x, y, (Actor)loc.Creature);
+                    return Attack(x, y, loc.Creature);
                 }
             } else if(loc.IsBlocked(true)) {
                 // A blocked tile with no attackable prop falls through and returns false.
@@ -168,14 +168,14 @@ public abstract class Mover: Actor
                     if(push || follow) {
                         return TrampleAttack(x, y, loc.Prop, push, follow, knockback);
                     } else {
-                        return Attack(x, y, (Actor)loc.Prop);
+                        return Attack(x, y, loc.Prop);
                     }
                 }
             } else {
                 ((Walkable)GameManager.Instance.Map.GetTileAt(X, Y)).Creature = null;
                 SetPosition(x, y);
                 // Camera follow is turned back on when the walk starts.
-                AnimFunction temp = new AnimFunction(this, delegate {((CameraController)Camera.main.GetComponent<CameraController>()).follow = true;});
+                AnimFunction temp = new AnimFunction(this, delegate {Camera.main.GetComponent<CameraController>().follow = true;});
                 new AnimMove(this, new Vector3(x, y, 0), ANIM_MOV_SPD, temp);
                 AnimationManager.EnqueueAnimation(this, temp);
                 AnimationManager.EnqueueAnimation(this, new AnimMove(this, new Vector3(x, y, 0), ANIM_MOV_SPD, temp));

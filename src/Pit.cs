@@ -34,8 +34,8 @@ public class Pit : Walkable {
 		// The cast assumes every Mover entering a pit is a Creature; any other Mover throws here.
 		Creature c = (Creature) m;
 		if (!c.IsFlying) {
-			((Creature) m).Damage (c.health.Max, c);
-			((Creature) m).Damage_Anim (c.health.Max, c);
+			c.Damage (c.health.Max, c);
+			c.Damage_Anim (c.health.Max, c);
 		}
 	}
 
