@@ -49,8 +49,7 @@ public class Hatch : Prop
     protected Sprite getPreviewSprite(Utils.Direction dir){
         // For example, enemy_prefab "bat" facing Up loads "Sprites/characters/bat_1_up".
         string resurce = enemy_prefab +"_1_"+dir.ToString().ToLower();
-        Sprite sprite = Resources.Load<Sprite>("Sprites/characters/"+resurce);
-        return sprite;
+        return Resources.Load<Sprite>("Sprites/characters/"+resurce);
     }
     protected void showMobPreview(){
         if(spawn_location.Creature == null && spawn_location.Prop == null)

@@ -176,7 +176,6 @@ public abstract class Mover: Actor
                 SetPosition(x, y);
                 // Camera follow is turned back on when the walk starts.
                 AnimFunction temp = new AnimFunction(this, delegate {Camera.main.GetComponent<CameraController>().follow = true;});
-                new AnimMove(this, new Vector3(x, y, 0), ANIM_MOV_SPD, temp);
                 AnimationManager.EnqueueAnimation(this, temp);
                 AnimationManager.EnqueueAnimation(this, new AnimMove(this, new Vector3(x, y, 0), ANIM_MOV_SPD, temp));
                 

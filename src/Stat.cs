@@ -22,15 +22,13 @@ public class Stat
 
     private Stat Add(int value)
     {
-        int v = Math.Min(Current + value, Max);
-        Current = v;
+        Current = Math.Min(Current + value, Max);
         return this;
     }
 
     private Stat Sub(int value)
     {
-        int v = Math.Max(Current - value, 0);
-        Current = v;
+        Current = Math.Max(Current - value, 0);
         return this;
     }
 

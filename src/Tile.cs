@@ -75,8 +75,7 @@ public abstract class Tile : MonoBehaviour {
 	 * 
 	 * */
 	public Room getRoom(){
-		Room r = this.gameObject.GetComponentInParent<Room> ();
-		return r;
+		return this.gameObject.GetComponentInParent<Room> ();
 	}
 
 	/**
