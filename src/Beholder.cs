@@ -96,11 +96,11 @@ public class Beholder : Enemy
 	private void Laser()
 	{
 		// Damage is applied now; only the blink and the beam visuals wait in the animation queue.
-		List<Tile> tilesaround = GameManager.Instance.Map.GetTilesInDirection(this.Tile, this.facing, true);
+		List<Tile> tilesInDirection = GameManager.Instance.Map.GetTilesInDirection(this.Tile, this.facing, true);
 		// With no tiles in that direction there is no damage and no animation. Laser_Anim needs at
 		// least one tile.
-		if(tilesaround.Count == 0) return;
-		foreach(Tile tile in tilesaround)
+		if(tilesInDirection.Count == 0) return;
+		foreach(Tile tile in tilesInDirection)
 		{
 			if(tile.gameObject.transform.position == GameManager.Instance.Player.transform.position)
 			{
@@ -108,7 +108,7 @@ public class Beholder : Enemy
 				GameManager.Instance.Player.Damage_Anim(1, this);
 			}
 		}
-		this.Laser_Anim(tilesaround);
+		this.Laser_Anim(tilesInDirection);
 	}
 	
 	void Laser_Anim(List<Tile> tiles)

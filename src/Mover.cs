@@ -32,7 +32,7 @@ public abstract class Mover: Actor
         int xx = x;
         int yy = y;
         bool clear = false;
-        Tile t1 = null;
+        Tile landing = null;
         Walkable Where = (Walkable) c.Tile;
         if(pushing){
             Utils.Direction to = Utils.getDirection(new Vector2(this.X, this.Y), new Vector2(x, y));
@@ -50,8 +50,8 @@ public abstract class Mover: Actor
                     xx -= 1;
                     break;
             }
-            t1 = GameManager.Instance.Map.GetTileAt(xx, yy);
-            clear = c.CanActuallyMoveHere(t1);
+            landing = GameManager.Instance.Map.GetTileAt(xx, yy);
+            clear = c.CanActuallyMoveHere(landing);
             // A prop that cannot move or has no clear landing tile aborts the whole attack before
             // any damage; a creature is still hit and only the push is skipped.
             if(c is Prop){
@@ -62,9 +62,9 @@ public abstract class Mover: Actor
         }
         // Attack lunge goes halfway to the target, e.g. from (2,3) toward (3,3) it reaches
         // (2.5,3).
-        Vector3 to_ = new Vector3((x - this.X) * 0.5f + this.X, (y - this.Y) * 0.5f + this.Y);
+        Vector3 lunge = new Vector3((x - this.X) * 0.5f + this.X, (y - this.Y) * 0.5f + this.Y);
         c.Damage(DamageAmount, this);
-        AnimMove anim = new AnimMove(this, to_, ANIM_ATK_SPD);
+        AnimMove anim = new AnimMove(this, lunge, ANIM_ATK_SPD);
         AnimationManager.EnqueueAnimation(this, anim);
         c.Damage_Anim(DamageAmount, this);
         bool isdead = (c is Creature && ((Creature)c).isDead());
@@ -72,20 +72,20 @@ public abstract class Mover: Actor
         if(pushing && !isdead){
             if(clear){
                 AnimationManager.EnqueueAnimation(c, new AnimMove(c, new Vector3(xx, yy, 0), ANIM_MOV_SPD, prec_anim: anim));
-                // Occupancy is moved from the old tile to t1 before SetPosition, while c.Tile
+                // Occupancy is moved from the old tile to landing before SetPosition, while c.Tile
                 // still points at the old tile.
                 if(c is Creature){
                     ((Walkable)c.Tile).Creature = null;
-                    ((Walkable)t1).Creature = (Creature)c;
+                    ((Walkable)landing).Creature = (Creature)c;
                 } else if(c is Prop){
                     ((Walkable)c.Tile).Prop = null;
-                    ((Walkable)t1).Prop = ((Prop)c);
+                    ((Walkable)landing).Prop = ((Prop)c);
                 }
                 c.SetPosition(xx, yy);
             } else if (knockback) {
-                Vector3 to_1 = new Vector3((xx - c.X) * 0.5f + c.X, (yy - c.Y) * 0.5f + c.Y);
+                Vector3 knockbackLunge = new Vector3((xx - c.X) * 0.5f + c.X, (yy - c.Y) * 0.5f + c.Y);
                 c.Damage(DamageAmount, this);
-                AnimMove anim2 = new AnimMove(c, to_1, ANIM_ATK_SPD, prec_anim: anim);
+                AnimMove anim2 = new AnimMove(c, knockbackLunge, ANIM_ATK_SPD, prec_anim: anim);
                 AnimationManager.EnqueueAnimation(this, anim2);
                 c.Damage_Anim(DamageAmount, c);
                 AnimationManager.EnqueueAnimation(c, new AnimMove(c, new Vector3(c.X, c.Y, 0), ANIM_ATK_SPD, prec_anim: anim2));
@@ -111,14 +111,14 @@ public abstract class Mover: Actor
 
         Vector3 to = new Vector3((x - this.X) * 0.5f + this.X, (y - this.Y) * 0.5f + this.Y);
         c.Damage(DamageAmount, this);
-        AnimFunction temp = null;
+        AnimFunction stopFollow = null;
         if(this is Player) {
             // For the player, camera follow is switched off at the start of the lunge so the
             // camera stays still.
-            temp = new AnimFunction(this, delegate {Camera.main.GetComponent<CameraController>().follow = false;});
+            stopFollow = new AnimFunction(this, delegate {Camera.main.GetComponent<CameraController>().follow = false;});
         }
-        AnimMove m = new AnimMove(this, to, ANIM_ATK_SPD, temp);
-        AnimationManager.EnqueueAnimation(this, temp);
+        AnimMove m = new AnimMove(this, to, ANIM_ATK_SPD, stopFollow);
+        AnimationManager.EnqueueAnimation(this, stopFollow);
         AnimationManager.EnqueueAnimation(this, m);
         c.Damage_Anim(DamageAmount, this);
         AnimationManager.EnqueueAnimation(this, new AnimMove(this, new Vector3(X, Y, 0), ANIM_ATK_SPD, prec_anim: m));
@@ -175,9 +175,9 @@ public abstract class Mover: Actor
                 ((Walkable)GameManager.Instance.Map.GetTileAt(X, Y)).Creature = null;
                 SetPosition(x, y);
                 // Camera follow is turned back on when the walk starts.
-                AnimFunction temp = new AnimFunction(this, delegate {Camera.main.GetComponent<CameraController>().follow = true;});
-                AnimationManager.EnqueueAnimation(this, temp);
-                AnimationManager.EnqueueAnimation(this, new AnimMove(this, new Vector3(x, y, 0), ANIM_MOV_SPD, temp));
+                AnimFunction resumeFollow = new AnimFunction(this, delegate {Camera.main.GetComponent<CameraController>().follow = true;});
+                AnimationManager.EnqueueAnimation(this, resumeFollow);
+                AnimationManager.EnqueueAnimation(this, new AnimMove(this, new Vector3(x, y, 0), ANIM_MOV_SPD, resumeFollow));
                 
                 loc.Creature = this;
                 return true;

@@ -97,7 +97,7 @@ public class Pathfinder {
 
 				if (!open.ContainsValue (t) || current.Cost + 1 < t.Cost) {
 					int nextTileCost = m.GetNextTileCost (t, current, target);
-					int heur = nextTileCost + getHeuristicDistance (t.X, t.Y, target.X, target.Y);
+					int score = nextTileCost + getHeuristicDistance (t.X, t.Y, target.X, target.Y);
 
 					// With a key comparer that never returns equal, removing by key fails, so
 					// removal goes by index.
@@ -106,13 +106,13 @@ public class Pathfinder {
 
 					// If the new score is worse, the tile goes back with its old score and the old
 					// link is kept.
-					if(t.Score < heur){
+					if(t.Score < score){
 						open.Add (t.Score, t);
 						continue;
 					}
 
 					t.CameFrom = current;
-					t.Score = heur;
+					t.Score = score;
 					t.Cost = nextTileCost;
 					open.Add (t.Score, t);
 				}

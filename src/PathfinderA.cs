@@ -95,18 +95,18 @@ public class PathfinderA : Pathfinder {
 
 				if (!open.ContainsValue (t) || current.Cost + 1 < t.Cost) {
 					int nextTileCost = m.GetNextTileCost (t, current, target);
-					int heur = nextTileCost + getHeuristicDistance (t.X, t.Y, target.X, target.Y);
+					int score = nextTileCost + getHeuristicDistance (t.X, t.Y, target.X, target.Y);
 
 					if (open.ContainsValue (t))
 						open.RemoveAt (open.IndexOfValue (t));
 
-					if (t.Score < heur) {
+					if (t.Score < score) {
 						open.Add (t.Score, t);
 						continue;
 					}
 
 					t.CameFrom = current;
-					t.Score = heur;
+					t.Score = score;
 					t.Cost = nextTileCost;
 					open.Add (t.Score, t);
 				}
